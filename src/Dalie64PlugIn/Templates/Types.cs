@@ -1,6 +1,7 @@
 using BRATAZO.Dalie64PlugIn.Templates;
 using System;
 using System.ComponentModel;
+using System.Globalization;
 using System.Runtime.InteropServices;
 
 namespace BRATAZO.Dalie64PlugIn.Templates
@@ -124,6 +125,21 @@ namespace BRATAZO.Dalie64PlugIn.Templates
         RGBW_Value = 0x04,
     }
 
+    /// <summary>
+    /// One flag per weekday, in the low seven bits of a byte.
+    /// </summary>
+    [Flags]
+    public enum Weekdays : byte
+    {
+        Monday = 0x01,
+        Tuesday = 0x02,
+        Wednesday = 0x04,
+        Thursday = 0x08,
+        Friday = 0x10,
+        Saturday = 0x20,
+        Sunday = 0x40,
+    }
+
     #endregion
 
     #region Structs
@@ -143,6 +159,32 @@ namespace BRATAZO.Dalie64PlugIn.Templates
         public float X;
         public float Y;
     };
+
+    /// <summary>
+    /// A command value; ValType tells which field holds it. ToString gives the text that
+    /// TplCmd.InitWithXml reads back: a number, or the parts joined by ';'.
+    /// </summary>
+    public struct TplValue
+    {
+        public ValueType ValType;
+        public byte ScaleVal;
+        public ushort Temperatur;
+        public FloatXY XYVal;
+        public RGBW RGBWVal;
+
+        public override string ToString()
+        {
+            CultureInfo ci = CultureInfo.InvariantCulture;
+            switch (ValType)
+            {
+                case ValueType.ScaleValue: return ScaleVal.ToString(ci);
+                case ValueType.TemperaturValue: return Temperatur.ToString(ci);
+                case ValueType.XY_Value: return XYVal.X.ToString("R", ci) + ";" + XYVal.Y.ToString("R", ci);
+                case ValueType.RGBW_Value: return string.Join(";", RGBWVal.R, RGBWVal.G, RGBWVal.B, RGBWVal.W);
+                default: return string.Empty;
+            }
+        }
+    }
 
     /// <summary>
     /// Both fields share the same four bytes, so writing one overwrites the other. Read only the
