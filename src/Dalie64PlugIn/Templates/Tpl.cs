@@ -134,8 +134,8 @@ namespace BRATAZO.Dalie64PlugIn.Templates
         }
 
         /// <summary>
-        /// Members and commands are cleared first, so a parse error partway through leaves a
-        /// partial template, because the catch swallows it.
+        /// Members and commands are cleared first. Nodes that are not elements, and commands or a
+        /// mode with an unknown name, are passed over so the rest of the template still loads.
         /// </summary>
         public virtual void InitWithXml(XmlElement element)
         {
@@ -145,9 +145,10 @@ namespace BRATAZO.Dalie64PlugIn.Templates
             try
             {
                 XmlAttribute attr = element.Attributes["mode"];
-                if (attr != null && !string.IsNullOrEmpty(attr.Value))
+                TplMode tplMode;
+                if (attr != null && !string.IsNullOrEmpty(attr.Value) && Enum.TryParse(attr.Value, true, out tplMode))
                 {
-                    Mode = (TplMode)Enum.Parse(typeof(TplMode), attr.Value, true);
+                    Mode = tplMode;
                 }
 
                 attr = element.Attributes["isDirty"];
@@ -160,7 +161,7 @@ namespace BRATAZO.Dalie64PlugIn.Templates
                     }
                 }
 
-                foreach (XmlElement topic in element.ChildNodes)
+                foreach (XmlElement topic in element.ChildNodes.OfType<XmlElement>())
                 {
                     if (topic.Name.Equals("Members", StringComparison.InvariantCultureIgnoreCase))
                     {
@@ -197,11 +198,9 @@ namespace BRATAZO.Dalie64PlugIn.Templates
                         foreach (XmlElement cmdEle in topic.SelectNodes("TplCmd"))
                         {
                             attr = cmdEle.Attributes["func"];
-                            if (attr != null && !string.IsNullOrEmpty(attr.Value))
+                            TplFunc tplFunc;
+                            if (attr != null && !string.IsNullOrEmpty(attr.Value) && Enum.TryParse(attr.Value, true, out tplFunc))
                             {
-                                // Enum.Parse throws on an unknown name, which ends the whole parse
-                                // through the outer catch.
-                                TplFunc tplFunc = (TplFunc)Enum.Parse(typeof(TplFunc), attr.Value, true);
                                 TplCmd tplCmd = new TplCmd(Index, tplFunc);
                                 tplCmd.InitWithXml(cmdEle);
                                 Commands.Add(tplCmd);

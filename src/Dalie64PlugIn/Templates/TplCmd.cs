@@ -386,8 +386,9 @@ namespace BRATAZO.Dalie64PlugIn.Templates
                 string[] parts = attr.Value.Split(':');
                 if (parts.Length == 2)
                 {
-                    byte.TryParse(parts[0], out Hour);
-                    byte.TryParse(parts[1], out Minute);
+                    byte val;
+                    if (byte.TryParse(parts[0], out val)) { Hour = val; }
+                    if (byte.TryParse(parts[1], out val)) { Minute = val; }
                 }
             }
 
