@@ -114,15 +114,15 @@ namespace BRATAZO.Dalie64PlugIn.Templates
 
                 case ValueType.TemperaturValue:
                     // A temperature of 0 is kept as 0 so there is no division by zero.
-                    value = (TheValue.Temperatur == 0) ? (ushort)0 : (ushort)Math.Round((1000000.0f / (float)TheValue.Temperatur));
+                    value = (TheValue.Temperatur == 0) ? (ushort)0 : (ushort)Math.Round(1000000.0f / TheValue.Temperatur);
                     values[0] = (byte)(value & 0xFF);
                     values[1] = (byte)((value >> 8) & 0xFF);
                     values[2] = values[3] = 0x00;
                     break;
 
                 case ValueType.XY_Value:
-                    ushort X = (ushort)Math.Round((float)TheValue.XYVal.X * 0xFFFF);
-                    ushort Y = (ushort)Math.Round((float)TheValue.XYVal.Y * 0xFFFF);
+                    ushort X = (ushort)Math.Round(TheValue.XYVal.X * 0xFFFF);
+                    ushort Y = (ushort)Math.Round(TheValue.XYVal.Y * 0xFFFF);
                     values[0] = (byte)(X & 0xFF);
                     values[1] = (byte)((X >> 8) & 0xFF);
                     values[2] = (byte)(Y & 0xFF);
@@ -160,7 +160,7 @@ namespace BRATAZO.Dalie64PlugIn.Templates
         {
             if ((byte)Func < 0x04)
             {
-                Value.ScaleVal = (byte)Math.Round((float)TheValues[0] * 100.0f / 255.0f);
+                Value.ScaleVal = (byte)Math.Round(TheValues[0] * 100.0f / 255.0f);
                 Value.ValType = ValueType.ScaleValue;
             }
             else if (Func == TplFunc.ColourTemp) // Color Temp
@@ -170,7 +170,7 @@ namespace BRATAZO.Dalie64PlugIn.Templates
                 ushort val = (ushort)((TheValues[1] << 8) | TheValues[0]);
                 if (val != 0)
                 {
-                    Value.Temperatur = (ushort)Math.Round((1000000.0f / (float)val));
+                    Value.Temperatur = (ushort)Math.Round(1000000.0f / val);
                 }
                 else
                 {
@@ -188,10 +188,10 @@ namespace BRATAZO.Dalie64PlugIn.Templates
             }
             else if (Func == TplFunc.ColourRGBW) // RGBW Farben
             {
-                Value.RGBWVal.R = (byte)Math.Round((float)TheValues[0] * 100.0f / 254.0f);
-                Value.RGBWVal.G = (byte)Math.Round((float)TheValues[1] * 100.0f / 254.0f);
-                Value.RGBWVal.B = (byte)Math.Round((float)TheValues[2] * 100.0f / 254.0f);
-                Value.RGBWVal.W = (byte)Math.Round((float)TheValues[3] * 100.0f / 254.0f);
+                Value.RGBWVal.R = (byte)Math.Round(TheValues[0] * 100.0f / 254.0f);
+                Value.RGBWVal.G = (byte)Math.Round(TheValues[1] * 100.0f / 254.0f);
+                Value.RGBWVal.B = (byte)Math.Round(TheValues[2] * 100.0f / 254.0f);
+                Value.RGBWVal.W = (byte)Math.Round(TheValues[3] * 100.0f / 254.0f);
                 Value.ValType = ValueType.RGBW_Value;
             }
             return this;
@@ -222,11 +222,7 @@ namespace BRATAZO.Dalie64PlugIn.Templates
         public TplCmd setWeekday(Weekdays TheDay, bool Enabled)
         {
             if (Enabled) { DaysOfWeek |= TheDay; }
-            else
-            {
-                byte value = (byte)((byte)DaysOfWeek & ~((byte)TheDay));
-                DaysOfWeek = (Weekdays)value;
-            }
+            else { DaysOfWeek &= ~TheDay; }
             return this;
         }
 
