@@ -246,7 +246,7 @@ namespace BRATAZO.Dalie64PlugIn.Templates
                     // include convert value type
                     sb.Append(tplCmd.CmdValue.ScaleVal).Append(";0;0;0;");
                 }
-                if ((byte)tplCmd.CmdFunc < 0x04)
+                if ((byte)tplCmd.CmdFunc < (byte)TplFunc.ColourTemp)
                 {
                     sb.Append((int)tplCmd.CmdFadeTime.VFadeTime).Append(';');
                 }
@@ -271,7 +271,7 @@ namespace BRATAZO.Dalie64PlugIn.Templates
                     int i = 0;
                     // Only function codes 1 to 6 are accepted. Lines with other codes, or fewer
                     // than 10 columns, are skipped and return null.
-                    if (int.TryParse(subStr[1], out i) && i > 0 && i <= 6)
+                    if (int.TryParse(subStr[1], out i) && i > 0 && i <= (int)TplFunc.ColourRGBW)
                     {
                         TplFunc func = (TplFunc)(i);
                         TplCmd newCmd = new TplCmd(Index, func);

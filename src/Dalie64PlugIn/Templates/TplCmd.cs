@@ -8,8 +8,8 @@ namespace BRATAZO.Dalie64PlugIn.Templates
 {
     /// <summary>
     /// One timed template command: function, value, fade time, weekdays and time of day. Functions
-    /// below 0x04 are dim-level commands that use the value fade table; higher ones use the colour
-    /// fade table.
+    /// below ColourTemp are dim-level commands that use the value fade table; the others use the
+    /// colour fade table.
     /// </summary>
     public class TplCmd
     {
@@ -44,7 +44,7 @@ namespace BRATAZO.Dalie64PlugIn.Templates
             {
                 // Assigning None (0) or the current function is ignored, so the value type is
                 // never reset to None here.
-                if (Func != value && value != 0)
+                if (Func != value && value != TplFunc.None)
                 {
                     Func = value;
 
@@ -158,7 +158,7 @@ namespace BRATAZO.Dalie64PlugIn.Templates
         /// </summary>
         public TplCmd setValue(params byte[] TheValues)
         {
-            if ((byte)Func < 0x04)
+            if ((byte)Func < (byte)TplFunc.ColourTemp)
             {
                 Value.ScaleVal = (byte)Math.Round(TheValues[0] * 100.0f / 255.0f);
                 Value.ValType = ValueType.ScaleValue;
@@ -199,7 +199,7 @@ namespace BRATAZO.Dalie64PlugIn.Templates
 
         public TplCmd setFadeTime(byte TheValue)
         {
-            if ((byte)Func < 0x04)
+            if ((byte)Func < (byte)TplFunc.ColourTemp)
             {
                 // A cast to an enum never throws, so undefined numbers pass through unchanged and
                 // the catch is not reached.
@@ -293,7 +293,7 @@ namespace BRATAZO.Dalie64PlugIn.Templates
             attr = doc.CreateAttribute("fadeIn");
             // The fade time is written as an enum name from the table that matches the function
             // class. InitWithXml must parse it with the same rule.
-            attr.Value = ((byte)Func < 0x04) ? FadeIn.VFadeTime.ToString() : FadeIn.CFadeTime.ToString();
+            attr.Value = ((byte)Func < (byte)TplFunc.ColourTemp) ? FadeIn.VFadeTime.ToString() : FadeIn.CFadeTime.ToString();
             elem.Attributes.Append(attr);
 
             attr = doc.CreateAttribute("time");
@@ -320,7 +320,7 @@ namespace BRATAZO.Dalie64PlugIn.Templates
             {
                 try
                 {
-                    if ((byte)Func < 0x04) { FadeIn.VFadeTime = (ValueFadeIn)Enum.Parse(typeof(ValueFadeIn), attr.Value, true); }
+                    if ((byte)Func < (byte)TplFunc.ColourTemp) { FadeIn.VFadeTime = (ValueFadeIn)Enum.Parse(typeof(ValueFadeIn), attr.Value, true); }
                     else { FadeIn.CFadeTime = (ColourFadeIn)Enum.Parse(typeof(ColourFadeIn), attr.Value, true); }
                 }
                 catch { }
@@ -332,7 +332,7 @@ namespace BRATAZO.Dalie64PlugIn.Templates
                 // The type is reset before parsing, so a bad value string leaves the command typed
                 // None.
                 Value.ValType = ValueType.None;
-                if ((byte)Func < 0x04)
+                if ((byte)Func < (byte)TplFunc.ColourTemp)
                 {
                     byte val;
                     if (byte.TryParse(attr.Value, out val))
@@ -404,7 +404,7 @@ namespace BRATAZO.Dalie64PlugIn.Templates
         /// </summary>
         internal void InitWithCsv(string[] TheCsvColumns)
         {
-            if ((byte)Func < 0x04)
+            if ((byte)Func < (byte)TplFunc.ColourTemp)
             {
                 byte val;
                 if (byte.TryParse(TheCsvColumns[2], out val))
@@ -447,11 +447,11 @@ namespace BRATAZO.Dalie64PlugIn.Templates
                 {
                     // Fade ranges are 0 to 20 for dim commands and 0 to 15 for colour commands. An
                     // out-of-range value resets the value fade to 0.
-                    if ((byte)Func < 0x04 && ft <= 20)
+                    if ((byte)Func < (byte)TplFunc.ColourTemp && ft <= 20)
                     {
                         FadeIn.VFadeTime = (ValueFadeIn)ft;
                     }
-                    else if ((byte)Func >= 0x04 && ft <= 15)
+                    else if ((byte)Func >= (byte)TplFunc.ColourTemp && ft <= 15)
                     {
                         FadeIn.CFadeTime = (ColourFadeIn)ft;
                     }
