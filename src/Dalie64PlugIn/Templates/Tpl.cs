@@ -261,11 +261,11 @@ namespace BRATAZO.Dalie64PlugIn.Templates
             } //foreach command
         }
 
-        internal TplCmd AddCsvCommand(string _line)
+        internal TplCmd AddCsvCommand(string TheLine)
         {
-            if (!string.IsNullOrEmpty(_line))
+            if (!string.IsNullOrEmpty(TheLine))
             {
-                string[] subStr = _line.Split(';');
+                string[] subStr = TheLine.Split(';');
                 if (subStr.Length >= 10)
                 {
                     int i = 0;
@@ -273,7 +273,7 @@ namespace BRATAZO.Dalie64PlugIn.Templates
                     // than 10 columns, are skipped and return null.
                     if (int.TryParse(subStr[1], out i) && i > 0 && i <= (int)TplFunc.ColourRGBW)
                     {
-                        TplFunc func = (TplFunc)(i);
+                        TplFunc func = (TplFunc)i;
                         TplCmd newCmd = new TplCmd(Index, func);
                         newCmd.InitWithCsv(subStr);
                         Commands.Add(newCmd);
@@ -290,8 +290,7 @@ namespace BRATAZO.Dalie64PlugIn.Templates
             get
             {
                 // The display name is 1-based, so index 0 shows as "Template 1".
-                int TmpIndex = Index + 1;
-                return Bratazo.LocalizedText.Get("TEMPLATE", "Template ") + TmpIndex.ToString();
+                return Bratazo.LocalizedText.Get("TEMPLATE", "Template ") + (Index + 1).ToString();
             }
         }
 

@@ -1,4 +1,3 @@
-using BRATAZO.Dalie64PlugIn.Templates;
 using System;
 using System.ComponentModel;
 using System.Globalization;
